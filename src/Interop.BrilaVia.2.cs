@@ -25,6 +25,8 @@ namespace BrilaVia {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(204)]
         public virtual extern void Command([In] int Cmd);
+        public virtual extern event ITMMXVSToolWindowEvents_OnActivateEventHandler OnActivate;
+        public virtual extern event ITMMXVSToolWindowEvents_OnDeactivateEventHandler OnDeactivate;
     }
     
     [Guid("3414FCE6-E031-4601-B4FF-50B79D4A511A")]
@@ -45,6 +47,8 @@ namespace BrilaVia {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(204)]
         public virtual extern void Command([In] int Cmd);
+        public virtual extern event IVSSourceIndexerFormEvents_OnActivateEventHandler OnActivate;
+        public virtual extern event IVSSourceIndexerFormEvents_OnDeactivateEventHandler OnDeactivate;
     }
     
     [ClassInterface(ClassInterfaceType.None)]
@@ -91,6 +95,8 @@ namespace BrilaVia {
         [DispId(212)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern bool SpecialKeyDown([In] int WParam);
+        public virtual extern event IBrilaViaFormEvents_OnActivateEventHandler OnActivate;
+        public virtual extern event IBrilaViaFormEvents_OnDeactivateEventHandler OnDeactivate;
     }
 
     /// <summary>
@@ -148,6 +154,12 @@ namespace BrilaVia {
         void Command([In] int Cmd);
     }
     
+    [Guid("A9EAED3E-0002-4EFA-978C-9885E851FC6D")]
+    [CoClass(typeof(MMXVSToolWindowClass))]
+    [ComImport]
+    public interface MMXVSToolWindow : ITMMXVSToolWindow, ITMMXVSToolWindowEvents_Event {
+    }
+    
     /// <summary>
     /// A dispatch-only source interface: events are raised by DispId, so the order of its methods
     /// does not matter but the ids do.
@@ -186,6 +198,12 @@ namespace BrilaVia {
         void Command([In] int Cmd);
     }
     
+    [Guid("B2036691-D635-4461-8BE7-76BD4352F3AA")]
+    [CoClass(typeof(VSSourceIndexerFormClass))]
+    [ComImport]
+    public interface VSSourceIndexerForm : IVSSourceIndexerForm, IVSSourceIndexerFormEvents_Event {
+    }
+    
     [Guid("BAB34D0C-C3A4-4F22-9BCC-04E7FE8483A3")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeLibType(TypeLibTypeFlags.FDispatchable)]
@@ -214,6 +232,12 @@ namespace BrilaVia {
         void ExecuteCommand([In] int Command);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Passivate();
+    }
+    
+    [Guid("7DAE47CB-219A-4877-9670-521D17D9749E")]
+    [CoClass(typeof(MMXVSEditorCommandsClass))]
+    [ComImport]
+    public interface MMXVSEditorCommands : IMMXVSEditorCommands {
     }
     
     [TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
@@ -258,6 +282,12 @@ namespace BrilaVia {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(212)]
         bool SpecialKeyDown([In] int WParam);
+    }
+    
+    [Guid("FAA6A867-58B1-4EB7-AE97-8BD55C002EF5")]
+    [CoClass(typeof(BrilaViaFormClass))]
+    [ComImport]
+    public interface BrilaViaForm : IBrilaViaForm, IBrilaViaFormEvents_Event {
     }
     
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]

@@ -187,22 +187,6 @@ namespace BrilaVia
 	}
 
 	/// <summary>
-	/// Source interface the host calls on sinks. DispIds 10000 and 20000 must match the host's
-	/// OnActivate and OnDeactivate numbers, or the events never arrive.
-	/// </summary>
-	[TypeLibType(TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
-	[Guid("E64F9C30-6487-11D2-A261-00105A9F09F2")]
-	[InterfaceType(ComInterfaceType.InterfaceIsDual)]
-	public interface IVSSourceIndexerFormEvents
-	{
-		[DispId(10000)]
-		void OnActivate();
-
-		[DispId(20000)]
-		void OnDeactivate();
-	}
-
-	/// <summary>
 	/// Managed event view of the source interface. ComEventInterface routes add and remove for
 	/// these events to the provider class named here.
 	/// </summary>
@@ -420,22 +404,32 @@ namespace BrilaVia
 			Finalize();
 			System.GC.SuppressFinalize(this);
 		}
-	}
 
-	/// <summary>
-	/// Second form event source, with the same DispIds 10000 and 20000 as the other event
-	/// interfaces.
-	/// </summary>
-	[TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
-	[Guid("82B38BAE-67FD-45FB-A762-E9E6EB3CF145")]
-	[InterfaceType(ComInterfaceType.InterfaceIsDual)]
-	public interface IBrilaViaFormEvents
-	{
-		[DispId(10000)]
-		void OnActivate();
+		public void Finalize()
+		{
+			lock (this)
+			{
+				try
+				{
+					if (m_ConnectionPoint != null)
+					{
+						int count = m_aEventSinkHelpers.Count;
 
-		[DispId(20000)]
-		void OnDeactivate();
+						for (int i = 0; i < count; i++)
+						{
+							IVSSourceIndexerFormEvents_SinkHelper iVSSourceIndexerFormEvents_SinkHelper = (IVSSourceIndexerFormEvents_SinkHelper)m_aEventSinkHelpers[i];
+							m_ConnectionPoint.Unadvise(iVSSourceIndexerFormEvents_SinkHelper.m_dwCookie);
+						}
+						Marshal.ReleaseComObject(m_ConnectionPoint);
+						m_ConnectionPoint = null;
+						m_aEventSinkHelpers = null;
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
 	}
 
 	/// <summary>
@@ -615,22 +609,32 @@ namespace BrilaVia
 			Finalize();
 			System.GC.SuppressFinalize(this);
 		}
-	}
 
-	/// <summary>
-	/// Tool window event source, using the same DispIds 10000 and 20000 for activate and
-	/// deactivate.
-	/// </summary>
-	[TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FNonExtensible)]
-	[Guid("7D188F6C-D28C-47CF-98BE-CE68174CBB4B")]
-	[InterfaceType(ComInterfaceType.InterfaceIsDual)]
-	public interface ITMMXVSToolWindowEvents
-	{
-		[DispId(10000)]
-		void OnActivate();
+		public void Finalize()
+		{
+			lock (this)
+			{
+				try
+				{
+					if (m_ConnectionPoint != null)
+					{
+						int count = m_aEventSinkHelpers.Count;
 
-		[DispId(20000)]
-		void OnDeactivate();
+						for (int i = 0; i < count; i++)
+						{
+							IBrilaViaFormEvents_SinkHelper iBrilaViaFormEvents_SinkHelper = (IBrilaViaFormEvents_SinkHelper)m_aEventSinkHelpers[i];
+							m_ConnectionPoint.Unadvise(iBrilaViaFormEvents_SinkHelper.m_dwCookie);
+						}
+						Marshal.ReleaseComObject(m_ConnectionPoint);
+						m_ConnectionPoint = null;
+						m_aEventSinkHelpers = null;
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
 	}
 
 	[TypeLibType(TypeLibTypeFlags.FNonExtensible)]
@@ -805,6 +809,32 @@ namespace BrilaVia
 		{
 			Finalize();
 			System.GC.SuppressFinalize(this);
+		}
+
+		public void Finalize()
+		{
+			lock (this)
+			{
+				try
+				{
+					if (m_ConnectionPoint != null)
+					{
+						int count = m_aEventSinkHelpers.Count;
+
+						for (int i = 0; i < count; i++)
+						{
+							ITMMXVSToolWindowEvents_SinkHelper iTMMXVSToolWindowEvents_SinkHelper = (ITMMXVSToolWindowEvents_SinkHelper)m_aEventSinkHelpers[i];
+							m_ConnectionPoint.Unadvise(iTMMXVSToolWindowEvents_SinkHelper.m_dwCookie);
+						}
+						Marshal.ReleaseComObject(m_ConnectionPoint);
+						m_ConnectionPoint = null;
+						m_aEventSinkHelpers = null;
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
 		}
 	}
 }
