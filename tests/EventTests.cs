@@ -41,10 +41,16 @@ namespace BrilaVia.Tests
 			return value;
 		}
 
+		// Each coclass interface with its source interface and the DispIds of OnActivate and OnDeactivate.
+		public static TheoryData<Type, Type, int, int> EventSources = new TheoryData<Type, Type, int, int>
+		{
+			{ typeof(MMXVSToolWindow), typeof(ITMMXVSToolWindowEvents), 201, 206 },
+			{ typeof(VSSourceIndexerForm), typeof(IVSSourceIndexerFormEvents), 201, 206 },
+			{ typeof(BrilaViaForm), typeof(IBrilaViaFormEvents), 205, 207 },
+		};
+
 		[Theory]
-		[InlineData(typeof(MMXVSToolWindow), typeof(ITMMXVSToolWindowEvents), 201, 206)]
-		[InlineData(typeof(VSSourceIndexerForm), typeof(IVSSourceIndexerFormEvents), 201, 206)]
-		[InlineData(typeof(BrilaViaForm), typeof(IBrilaViaFormEvents), 205, 207)]
+		[MemberData(nameof(EventSources))]
 		public void EachHandlerIsCalledByItsOwnDispIdOnly(Type coClassInterface, Type sourceInterface, int activate, int deactivate)
 		{
 			StandInComponent component = ComponentFor(sourceInterface);
@@ -63,9 +69,7 @@ namespace BrilaVia.Tests
 		// Removing the last handler, and Dispose, release the connection point with
 		// Marshal.ReleaseComObject, which only Windows COM does; here one handler stays.
 		[Theory]
-		[InlineData(typeof(MMXVSToolWindow), typeof(ITMMXVSToolWindowEvents), 201, 206)]
-		[InlineData(typeof(VSSourceIndexerForm), typeof(IVSSourceIndexerFormEvents), 201, 206)]
-		[InlineData(typeof(BrilaViaForm), typeof(IBrilaViaFormEvents), 205, 207)]
+		[MemberData(nameof(EventSources))]
 		public void RemoveUnadvisesItsSinkAndDisposeUnadvisesEverySink(Type coClassInterface, Type sourceInterface, int activate, int deactivate)
 		{
 			StandInComponent component = ComponentFor(sourceInterface);
