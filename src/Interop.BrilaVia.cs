@@ -265,7 +265,7 @@ namespace BrilaVia
 			System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP = null;
 			// This is the identifier of the connection point looked up on the container. It must
 			// match the events interface the host fires on, or FindConnectionPoint fails.
-			Guid riid = new Guid(new byte[] { 12, 77, 179, 186, 164, 195, 34, 79, 155, 204, 4, 231, 254, 132, 131, 163 });
+			Guid riid = typeof(IVSSourceIndexerFormEvents).GUID;
 			// FindConnectionPoint raises an exception if the container has no such point. Init
 			// then stops before the list is created, and the add fails.
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
@@ -494,7 +494,7 @@ namespace BrilaVia
 			System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP = null;
 			// Connection point identifier for this provider's source interface. It must match what
 			// the host container exposes.
-			Guid riid = new Guid(new byte[] { 19, 230, 177, 80, 98, 103, 241, 72, 168, 97, 232, 91, 207, 225, 101, 200 });
+			Guid riid = typeof(IBrilaViaFormEvents).GUID;
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
 			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -696,7 +696,7 @@ namespace BrilaVia
 			System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP = null;
 			// Connection point identifier for tool window events, passed to FindConnectionPoint on
 			// the first add.
-			Guid riid = new Guid(new byte[] { 204, 140, 200, 181, 22, 214, 182, 73, 181, 42, 5, 169, 94, 121, 93, 51 });
+			Guid riid = typeof(ITMMXVSToolWindowEvents).GUID;
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
 			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
