@@ -214,8 +214,8 @@ namespace BrilaVia
 	public sealed class IVSSourceIndexerFormEvents_SinkHelper : IVSSourceIndexerFormEvents
 	{
 		/// <summary>
-		/// The delegate fields and cookie are public so the provider can set them after Advise. At
-		/// most one delegate is set per helper.
+		/// The delegate fields and cookie are public so the provider can set them when it advises.
+		/// At most one delegate is set per helper.
 		/// </summary>
 		public IVSSourceIndexerFormEvents_OnActivateEventHandler m_OnActivateDelegate;
 		public IVSSourceIndexerFormEvents_OnDeactivateEventHandler m_OnDeactivateDelegate;
@@ -269,7 +269,7 @@ namespace BrilaVia
 			// FindConnectionPoint raises an exception if the container has no such point. Init
 			// then stops before the list is created, and the add fails.
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
+			m_ConnectionPoint = pCP;
 			// The list is created only here, after the connection point is found. This keeps the
 			// list non-null whenever m_ConnectionPoint is set.
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -290,13 +290,11 @@ namespace BrilaVia
 						Init();
 					}
 					IVSSourceIndexerFormEvents_SinkHelper iVSSourceIndexerFormEvents_SinkHelper = new IVSSourceIndexerFormEvents_SinkHelper();
-					int pdwCookie = 0;
 					// Every add advises a new sink with its own cookie, even for the same
 					// delegate. The host then calls each sink once per event.
-					m_ConnectionPoint.Advise(iVSSourceIndexerFormEvents_SinkHelper, out pdwCookie);
 					// The cookie is kept on the helper because Unadvise in remove needs this exact
 					// value to detach this sink.
-					iVSSourceIndexerFormEvents_SinkHelper.m_dwCookie = pdwCookie;
+					m_ConnectionPoint.Advise(iVSSourceIndexerFormEvents_SinkHelper, out iVSSourceIndexerFormEvents_SinkHelper.m_dwCookie);
 					// The helper holds only the delegate for this event. Its other delegate stays
 					// null, so the null check in the sink ignores calls for the other event.
 					iVSSourceIndexerFormEvents_SinkHelper.m_OnActivateDelegate = value;
@@ -354,9 +352,7 @@ namespace BrilaVia
 						Init();
 					}
 					IVSSourceIndexerFormEvents_SinkHelper iVSSourceIndexerFormEvents_SinkHelper = new IVSSourceIndexerFormEvents_SinkHelper();
-					int pdwCookie = 0;
-					m_ConnectionPoint.Advise(iVSSourceIndexerFormEvents_SinkHelper, out pdwCookie);
-					iVSSourceIndexerFormEvents_SinkHelper.m_dwCookie = pdwCookie;
+					m_ConnectionPoint.Advise(iVSSourceIndexerFormEvents_SinkHelper, out iVSSourceIndexerFormEvents_SinkHelper.m_dwCookie);
 					iVSSourceIndexerFormEvents_SinkHelper.m_OnDeactivateDelegate = value;
 					m_aEventSinkHelpers.Add(iVSSourceIndexerFormEvents_SinkHelper);
 				}
@@ -496,7 +492,7 @@ namespace BrilaVia
 			// the host container exposes.
 			Guid riid = typeof(IBrilaViaFormEvents).GUID;
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
+			m_ConnectionPoint = pCP;
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
 		}
 
@@ -511,11 +507,9 @@ namespace BrilaVia
 						Init();
 					}
 					IBrilaViaFormEvents_SinkHelper iBrilaViaFormEvents_SinkHelper = new IBrilaViaFormEvents_SinkHelper();
-					int pdwCookie = 0;
 					// As in the other providers, each add advises its own sink and stores that
 					// sink's cookie for Unadvise.
-					m_ConnectionPoint.Advise(iBrilaViaFormEvents_SinkHelper, out pdwCookie);
-					iBrilaViaFormEvents_SinkHelper.m_dwCookie = pdwCookie;
+					m_ConnectionPoint.Advise(iBrilaViaFormEvents_SinkHelper, out iBrilaViaFormEvents_SinkHelper.m_dwCookie);
 					iBrilaViaFormEvents_SinkHelper.m_OnActivateDelegate = value;
 					m_aEventSinkHelpers.Add(iBrilaViaFormEvents_SinkHelper);
 				}
@@ -563,9 +557,7 @@ namespace BrilaVia
 						Init();
 					}
 					IBrilaViaFormEvents_SinkHelper iBrilaViaFormEvents_SinkHelper = new IBrilaViaFormEvents_SinkHelper();
-					int pdwCookie = 0;
-					m_ConnectionPoint.Advise(iBrilaViaFormEvents_SinkHelper, out pdwCookie);
-					iBrilaViaFormEvents_SinkHelper.m_dwCookie = pdwCookie;
+					m_ConnectionPoint.Advise(iBrilaViaFormEvents_SinkHelper, out iBrilaViaFormEvents_SinkHelper.m_dwCookie);
 					iBrilaViaFormEvents_SinkHelper.m_OnDeactivateDelegate = value;
 					m_aEventSinkHelpers.Add(iBrilaViaFormEvents_SinkHelper);
 				}
@@ -698,7 +690,7 @@ namespace BrilaVia
 			// the first add.
 			Guid riid = typeof(ITMMXVSToolWindowEvents).GUID;
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
+			m_ConnectionPoint = pCP;
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
 		}
 
@@ -713,11 +705,9 @@ namespace BrilaVia
 						Init();
 					}
 					ITMMXVSToolWindowEvents_SinkHelper iTMMXVSToolWindowEvents_SinkHelper = new ITMMXVSToolWindowEvents_SinkHelper();
-					int pdwCookie = 0;
 					// Advise gives the host a reference to the sink. It stays advised until a
 					// remove with an equal delegate calls Unadvise.
-					m_ConnectionPoint.Advise(iTMMXVSToolWindowEvents_SinkHelper, out pdwCookie);
-					iTMMXVSToolWindowEvents_SinkHelper.m_dwCookie = pdwCookie;
+					m_ConnectionPoint.Advise(iTMMXVSToolWindowEvents_SinkHelper, out iTMMXVSToolWindowEvents_SinkHelper.m_dwCookie);
 					iTMMXVSToolWindowEvents_SinkHelper.m_OnActivateDelegate = value;
 					m_aEventSinkHelpers.Add(iTMMXVSToolWindowEvents_SinkHelper);
 				}
@@ -764,9 +754,7 @@ namespace BrilaVia
 						Init();
 					}
 					ITMMXVSToolWindowEvents_SinkHelper iTMMXVSToolWindowEvents_SinkHelper = new ITMMXVSToolWindowEvents_SinkHelper();
-					int pdwCookie = 0;
-					m_ConnectionPoint.Advise(iTMMXVSToolWindowEvents_SinkHelper, out pdwCookie);
-					iTMMXVSToolWindowEvents_SinkHelper.m_dwCookie = pdwCookie;
+					m_ConnectionPoint.Advise(iTMMXVSToolWindowEvents_SinkHelper, out iTMMXVSToolWindowEvents_SinkHelper.m_dwCookie);
 					iTMMXVSToolWindowEvents_SinkHelper.m_OnDeactivateDelegate = value;
 					m_aEventSinkHelpers.Add(iTMMXVSToolWindowEvents_SinkHelper);
 				}
