@@ -2,7 +2,6 @@ namespace BrilaVia {
     using System;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
-    using System.Security.Permissions;
 
     /// <summary>
     /// Coclass for the tool window; its GUID, the interfaces listed and the DispIds must match the
